@@ -1,0 +1,9 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+public class splashScreen : MonoBehaviour {
+
+	void Start () {
+        SceneManager.LoadScene("stageSelection");
+	}
+}
