@@ -14,6 +14,7 @@ namespace UnityEngine
         internal static string sceneToLoad;
         public static bool quitting;
         internal static long ticks, levelTicks;
+        internal static int changes;
         static int ids;
 
         public static IReadOnlyList<GameObject> Objects => live;
@@ -21,6 +22,7 @@ namespace UnityEngine
         public static void Reset()
         {
             live.Clear();
+            changes++;
             dying.Clear();
             ticks = levelTicks = 0;
             Time.timeScale = 1;
@@ -33,12 +35,14 @@ namespace UnityEngine
         {
             obj.id = ++ids;
             live.Add(obj);
+            changes++;
         }
 
         // takes an object out of the scene to serve as a template for Instantiate
         public static GameObject Prefab(GameObject obj)
         {
             live.Remove(obj);
+            changes++;
             return obj;
         }
 
@@ -100,6 +104,7 @@ namespace UnityEngine
         static void Kill(GameObject obj)
         {
             obj.destroyed = true;
+            changes++;
             foreach (MonoBehaviour script in obj.Scripts())
             {
                 script.Call("OnDestroy");

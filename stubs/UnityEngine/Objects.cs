@@ -14,6 +14,7 @@ namespace UnityEngine
         {
             GameObject copy = new GameObject(original.name + "(Clone)") { tag = original.tag, layer = original.layer };
             copy.components.Clear();
+            copy.scripts = null;
             foreach (Component c in original.components)
             {
                 Component twin = c.Copy();
@@ -42,6 +43,7 @@ namespace UnityEngine
         internal readonly List<Component> components = new List<Component>();
         internal bool kept, destroyed;
         internal int id;
+        internal MonoBehaviour[] scripts;
 
         // joins the open scene; a RectTransform among the types makes it a UI object
         public GameObject(string name, params System.Type[] types)
@@ -67,14 +69,25 @@ namespace UnityEngine
         {
             c.gameObject = this;
             components.Add(c);
+            scripts = null;
             return c;
         }
 
-        public T GetComponent<T>() where T : class => components.OfType<T>().FirstOrDefault();
+        public T GetComponent<T>() where T : class
+        {
+            foreach (Component c in components)
+            {
+                if (c is T t)
+                {
+                    return t;
+                }
+            }
+            return null;
+        }
 
         public T[] GetComponents<T>() where T : class => components.OfType<T>().ToArray();
 
-        internal MonoBehaviour[] Scripts() => GetComponents<MonoBehaviour>();
+        internal MonoBehaviour[] Scripts() => scripts ??= GetComponents<MonoBehaviour>();
 
         public void SendMessage(string methodName, object value = null)
         {

@@ -46,7 +46,19 @@ namespace UnityEngine
             touching.Clear();
         }
 
-        static List<Collider2D> Colliders() => Engine.live.Select(o => o.GetComponent<Collider2D>()).Where(c => c != null).ToList();
+        static List<Collider2D> colliders;
+        static int collidersOf = -1;
+
+        // the scene's colliders, listed again only when objects come or go
+        static List<Collider2D> Colliders()
+        {
+            if (collidersOf != Engine.changes)
+            {
+                collidersOf = Engine.changes;
+                colliders = Engine.live.Select(o => o.GetComponent<Collider2D>()).Where(c => c != null).ToList();
+            }
+            return colliders;
+        }
 
         static bool Overlap(Collider2D a, Collider2D b)
         {
