@@ -49,12 +49,14 @@ public abstract class Play
 
     protected static bool At(GameObject obj, float column, float row) => Vector3.Distance((Vector2)obj.transform.position, (Vector2)Cell(column, row)) < 0.1f;
 
-    // enemies are parked off the grid and the bottom row is cleared of walls up to column 10
+    protected static void Park(GameObject obj) => obj.transform.position = new Vector3(1000, 1000, 0);
+
+    // enemies are parked off the grid and the bottom row is cleared of walls
     protected static void Quiet()
     {
-        foreach (GameObject obj in All(o => o.tag == "Enemy" || o.layer == 8 && o.tag != "Block" && Math.Abs(o.transform.position.y - Cell(0, 1).y) < 0.1f && o.transform.position.x < Cell(10.5f, 1).x))
+        foreach (GameObject obj in All(o => o.tag == "Enemy" || o.layer == 8 && o.tag != "Block" && Math.Abs(o.transform.position.y - Cell(0, 1).y) < 0.1f))
         {
-            obj.transform.position = new Vector3(1000, 1000, 0);
+            Park(obj);
         }
     }
 
