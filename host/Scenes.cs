@@ -110,6 +110,8 @@ public static class Scenes
 
         GameObject bomber = new GameObject("bomber", typeof(Rigidbody2D), typeof(Collider2D), typeof(Animator), typeof(AudioSource), typeof(charController)) { tag = "Player" };
         bomber.GetComponent<AudioSource>().clip = new AudioClip("walk");
+        // a little smaller than its cell, so that a bomber stopped short of a wall stands clear of the next row's flames
+        bomber.GetComponent<Collider2D>().size = new Vector2(0.9f, 0.9f);
         level.bomber = bomber;
 
         GameObject mainAudio = new GameObject("MainAudio", typeof(AudioSource), typeof(AudioSource), typeof(audioController));

@@ -71,11 +71,11 @@ public class LevelTests : Play
         Assert.True(At(Bomber, 2, 1));
 
         Do("swipe right", "wait 2");
-        Assert.InRange(Column(Bomber), 4.9f, 5f);
+        Assert.InRange(Column(Bomber), 4.95f, 5.1f);
         Do("tap");
         Assert.True(At(All("bomb(Clone)").Single(), 5, 1));
         Do("swipe left", "wait 0.5", "swipe right", "wait 0.5");
-        Assert.InRange(Column(Bomber), 3.9f, 4f);
+        Assert.InRange(Column(Bomber), 3.95f, 4.1f);
         Do("release");
         Assert.False(Plays("bomber", "walk"));
 
