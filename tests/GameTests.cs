@@ -122,6 +122,8 @@ public class GameTests : Play
     [Fact]
     public void AnEnemyTouchCostsALifeAndTheStageStartsAgain()
     {
+        PlayerPrefs.SetInt("lifeCount", 4);
+        Host.Start();
         ToLevel();
         Quiet();
         Put(All("balloon(Clone)")[0], 1, 1);
@@ -129,12 +131,12 @@ public class GameTests : Play
         Assert.Null(Bomber);
         Assert.True(Plays("charDestroyer(Clone)", "bomberDies"));
         Do("wait 1");
-        Assert.Equal(2, PlayerPrefs.GetInt("lifeCount"));
+        Assert.Equal(3, PlayerPrefs.GetInt("lifeCount"));
         Assert.True(Plays("MainAudio", "gameover"));
         Do("wait 3");
         Assert.Equal(("stageInfo", "STAGE 1"), (Engine.scene, Get<Text>("txtStageInfo").text));
         Do("wait 2");
-        Assert.Equal("LIFE 2", Get<Text>("txtLife").text);
+        Assert.Equal("LIFE 3", Get<Text>("txtLife").text);
     }
 
     [Fact]

@@ -150,7 +150,7 @@ public class BuildBackground : MonoBehaviour {
         if (isGameOver && Time.time >= resetGame)
         {
             isGameOver = false;
-            if (lifeCount == 3)
+            if (GameObject.Find("txtGameOver").GetComponent<Text>().text == "GAME OVER")
             {   // lose everything to save to zero if user has lost his 3 lifes and goes back to stage selection
                 SceneManager.LoadScene("stageSelection");
             }
