@@ -78,9 +78,12 @@ public static class Host
                 finger = new Touch { position = finger.Value.position + swipes[arg], deltaPosition = swipes[arg], phase = TouchPhase.Moved };
                 Run(1);
                 break;
-            case "release" when finger != null:
-                finger = At(finger.Value.position, TouchPhase.Ended);
-                Run(1);
+            case "release":
+                if (finger != null)
+                {
+                    finger = At(finger.Value.position, TouchPhase.Ended);
+                    Run(1);
+                }
                 break;
             case "tap" when finger == null:
                 finger = At(centre, TouchPhase.Began);

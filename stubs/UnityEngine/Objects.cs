@@ -63,14 +63,11 @@ namespace UnityEngine
 
         public GameObject gameObject => this;
 
-        public T AddComponent<T>() where T : Component, new() => (T)Attach(new T());
-
-        Component Attach(Component c)
+        void Attach(Component c)
         {
             c.gameObject = this;
             components.Add(c);
             scripts = null;
-            return c;
         }
 
         public T GetComponent<T>() where T : class
