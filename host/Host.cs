@@ -18,7 +18,7 @@ public static class Host
     static Touch? finger, second;
 
     // what each object shows on the map, in drawing order: later marks cover earlier ones
-    const string Marks = "#+ADP$@x*bdsokB";
+    const string DrawingOrder = "#+ADP$@x*bdsokB";
     const string Legend = "# block  + wall  A ad wall  D door  P power-up  $ ad power  @ bomb  x destroyed  * flame  b balloon  d dungli  s sherkhan  o octopus  k kabila  B bomber";
     static readonly Dictionary<string, char> marks = new Dictionary<string, char>
     {
@@ -209,7 +209,7 @@ public static class Host
                 grid[r, c] = '.';
             }
         }
-        foreach (GameObject obj in Engine.Objects.Where(o => Mark(o) != ' ').OrderBy(o => Marks.IndexOf(Mark(o))))
+        foreach (GameObject obj in Engine.Objects.Where(o => Mark(o) != ' ').OrderBy(o => DrawingOrder.IndexOf(Mark(o))))
         {
             Vector3 p = obj.transform.position, scale = obj.transform.localScale;
             float w = (Math.Abs(scale.x) - 1) / 2, h = (Math.Abs(scale.y) - 1) / 2;
