@@ -7,8 +7,6 @@ using Xunit;
 
 public class GameTests : Play
 {
-    static float Column(GameObject obj) => obj.transform.position.x - BuildBackground.first_block_x;
-
     static GameObject[] Enemies => All(o => o.tag == "Enemy");
 
     [Fact]

@@ -10,8 +10,6 @@ public class LevelTests : Play
 
     static GameObject[] Walls => All(o => o.name == "wall(Clone)" || o.name == "adWall(Clone)");
 
-    static float Column(GameObject obj) => obj.transform.position.x - BuildBackground.first_block_x;
-
     [Fact]
     public void TheStageOpensTwoSecondsAfterItsNumberAndTheClockRuns()
     {

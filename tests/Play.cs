@@ -45,6 +45,8 @@ public abstract class Play
 
     protected static Vector3 Cell(float column, float row) => new Vector3(BuildBackground.first_block_x + column, BuildBackground.first_block_y + row, 0);
 
+    protected static float Column(GameObject obj) => obj.transform.position.x - BuildBackground.first_block_x;
+
     protected static void Put(GameObject obj, float column, float row) => obj.transform.position = Cell(column, row);
 
     protected static bool At(GameObject obj, float column, float row) => Vector3.Distance((Vector2)obj.transform.position, (Vector2)Cell(column, row)) < 0.1f;
