@@ -14,7 +14,6 @@ namespace UnityEngine
         {
             GameObject copy = new GameObject(original.name + "(Clone)") { tag = original.tag, layer = original.layer };
             copy.components.Clear();
-            copy.scripts = null;
             foreach (Component c in original.components)
             {
                 Component twin = c.Copy();

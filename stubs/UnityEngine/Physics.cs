@@ -74,19 +74,16 @@ namespace UnityEngine
         {
             List<Collider2D> colliders = Colliders();
             HashSet<(Collider2D, Collider2D)> blocked = new HashSet<(Collider2D, Collider2D)>();
-            foreach (GameObject obj in Engine.live.ToArray())
+            Rigidbody2D[] bodies = Engine.live.Select(o => o.GetComponent<Rigidbody2D>()).Where(b => b != null).ToArray();
+            foreach (Rigidbody2D body in bodies)
             {
-                Rigidbody2D body = obj.GetComponent<Rigidbody2D>();
-                if (body != null)
-                {
-                    Move(obj, new Vector3(body.velocity.x * Engine.Step, 0, 0), colliders, blocked);
-                    Move(obj, new Vector3(0, body.velocity.y * Engine.Step, 0), colliders, blocked);
-                }
+                Move(body.gameObject, new Vector3(body.velocity.x * Engine.Step, 0, 0), colliders, blocked);
+                Move(body.gameObject, new Vector3(0, body.velocity.y * Engine.Step, 0), colliders, blocked);
             }
             contacts = blocked;
 
             HashSet<(Collider2D, Collider2D)> now = new HashSet<(Collider2D, Collider2D)>();
-            foreach (Collider2D a in colliders.Where(c => c.GetComponent<Rigidbody2D>() != null))
+            foreach (Collider2D a in bodies.Select(b => b.GetComponent<Collider2D>()).Where(c => c != null))
             {
                 foreach (Collider2D b in colliders)
                 {
