@@ -41,6 +41,12 @@ public class GameTests : Play
         Assert.Empty(All("bomb(Clone)"));
         Assert.NotNull(Bomber);
         Assert.Empty(All("PowerRange(Clone)"));
+
+        // two physics steps in one frame, before its destroy: taken once
+        GameObject power = Place(behind.PowerRange, 12, 1);
+        power.SendMessage("OnTriggerEnter2D", Bomber.GetComponent<Collider2D>());
+        power.SendMessage("OnTriggerStay2D", Bomber.GetComponent<Collider2D>());
+        Assert.Equal("3X", Get<Text>("lblRange").text);
     }
 
     [Fact]

@@ -3,6 +3,8 @@ using UnityEngine.UI;
 
 public class powerHandler : MonoBehaviour {
 
+	private bool powerTaken;
+
 	void OnTriggerEnter2D (Collider2D other)
 	{
 		makeCollision (other);
@@ -15,7 +17,8 @@ public class powerHandler : MonoBehaviour {
 
 	private void makeCollision(Collider2D other)
 	{
-		if (other.gameObject.tag == "Player") {
+		if (other.gameObject.tag == "Player" && powerTaken == false) {
+			powerTaken = true;
             if (gameObject.name == "PowerAd(Clone)")
             {
                 BuildBackground.stageTime += 60;
