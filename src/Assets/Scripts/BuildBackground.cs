@@ -228,21 +228,21 @@ public class BuildBackground : MonoBehaviour {
 						{
 							if (index == doorLocation)
 							{
-								bombInstance = (GameObject)Instantiate(wall, myPos_Min, blockRotation);
+								bombInstance = Instantiate(wall, myPos_Min, blockRotation);
                                 bombInstance.tag = "Door";
 							}
                             else if (index == powerUpsLocation)
                             {
-                                bombInstance = (GameObject)Instantiate(wall, myPos_Min, blockRotation);
+                                bombInstance = Instantiate(wall, myPos_Min, blockRotation);
                                 bombInstance.tag = "Power";
                             }else if (System.Array.IndexOf(adPowerLocation, index) >= 0)
                             {
-                                bombInstance = (GameObject)Instantiate(adWall, myPos_Min, blockRotation);
+                                bombInstance = Instantiate(adWall, myPos_Min, blockRotation);
                                 bombInstance.tag = "Ad";
                             }
 							else
 							{
-								bombInstance = (GameObject)Instantiate(wall, myPos_Min, blockRotation);
+								bombInstance = Instantiate(wall, myPos_Min, blockRotation);
                                 bombInstance.tag = "Wall";
                             }
 						}

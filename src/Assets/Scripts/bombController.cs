@@ -114,16 +114,16 @@ public class bombController : MonoBehaviour {
                 }
             }
 
-            GameObject instance1 = (GameObject)Instantiate(flameX, new Vector3(transform.position.x + distance[0] * 0.5f, transform.position.y, transform.position.z), Quaternion.Euler(new Vector3(0, 0, 180)));
+            GameObject instance1 = Instantiate(flameX, new Vector3(transform.position.x + distance[0] * 0.5f, transform.position.y, transform.position.z), Quaternion.Euler(new Vector3(0, 0, 180)));
             instance1.transform.localScale = new Vector3(distance[0] + 1, 1, 1);
 
-            GameObject instance2 = (GameObject)Instantiate(flameY, new Vector3(transform.position.x, transform.position.y + distance[1] * 0.5f, transform.position.z), Quaternion.Euler(new Vector3(0, 0, 180)));
+            GameObject instance2 = Instantiate(flameY, new Vector3(transform.position.x, transform.position.y + distance[1] * 0.5f, transform.position.z), Quaternion.Euler(new Vector3(0, 0, 180)));
             instance2.transform.localScale = new Vector3(1, distance[1] + 1, 1);
 
-            GameObject instance3 = (GameObject)Instantiate(flameX, new Vector3(transform.position.x - distance[2] * 0.5f, transform.position.y, transform.position.z), Quaternion.Euler(new Vector3(0, 0, 0)));
+            GameObject instance3 = Instantiate(flameX, new Vector3(transform.position.x - distance[2] * 0.5f, transform.position.y, transform.position.z), Quaternion.Euler(new Vector3(0, 0, 0)));
             instance3.transform.localScale = new Vector3(distance[2] + 1, 1, 1);
 
-            GameObject instance4 = (GameObject)Instantiate(flameY, new Vector3(transform.position.x, transform.position.y - distance[3] * 0.5f, transform.position.z), Quaternion.Euler(new Vector3(0, 0, 0)));
+            GameObject instance4 = Instantiate(flameY, new Vector3(transform.position.x, transform.position.y - distance[3] * 0.5f, transform.position.z), Quaternion.Euler(new Vector3(0, 0, 0)));
             instance4.transform.localScale = new Vector3(1, distance[3] + 1, 1);
 
             Instantiate(flameCenter, transform.position, transform.rotation);

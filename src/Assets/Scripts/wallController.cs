@@ -21,7 +21,7 @@ public class wallController : MonoBehaviour {
     {
         if (!BuildBackground.isGamePaused)
         {
-            GameObject gms = (GameObject)Instantiate(WallDestroyer, transform.position, transform.rotation);
+            GameObject gms = Instantiate(WallDestroyer, transform.position, transform.rotation);
             gms.tag = gameObject.tag;
         }
     }
