@@ -105,26 +105,26 @@ public class BuildBackground : MonoBehaviour {
         {
             if (PlayerPrefs.GetInt("controls") > 0)
             {
-                RectTransform rectHide = GameObject.Find("btnBlastRight").GetComponent<RectTransform>();
-                rectHide.localScale = new Vector3(0.75f, 0.75f, 1);
+                RectTransform rectShow = GameObject.Find("btnBlastRight").GetComponent<RectTransform>();
+                rectShow.localScale = new Vector3(0.75f, 0.75f, 1);
             }
             else
             {
-                RectTransform rectHide = GameObject.Find("btnBlastLeft").GetComponent<RectTransform>();
-                rectHide.localScale = new Vector3(0.75f, 0.75f, 1);
+                RectTransform rectShow = GameObject.Find("btnBlastLeft").GetComponent<RectTransform>();
+                rectShow.localScale = new Vector3(0.75f, 0.75f, 1);
             }
         }
         if (PlayerPrefs.GetInt("controls") > 0)
         {
             // play pause
-            RectTransform rectHide = GameObject.Find("tglPlayPauseRight").GetComponent<RectTransform>();
-            rectHide.localScale = new Vector3(1, 1, 1);
+            RectTransform rectShow = GameObject.Find("tglPlayPauseRight").GetComponent<RectTransform>();
+            rectShow.localScale = new Vector3(1, 1, 1);
         }
         else
         {
             // play pause
-            RectTransform rectHide = GameObject.Find("tglPlayPauseLeft").GetComponent<RectTransform>();
-            rectHide.localScale = new Vector3(1, 1, 1);
+            RectTransform rectShow = GameObject.Find("tglPlayPauseLeft").GetComponent<RectTransform>();
+            rectShow.localScale = new Vector3(1, 1, 1);
         }
 
         isScreenBuild = 10;
@@ -196,9 +196,9 @@ public class BuildBackground : MonoBehaviour {
 
             bool buildBlocks = false;
 			int counter = 1;
-			int leastValue = 1;
+			int cellNumber = 1;
 			
-			GameObject bombInstance;
+			GameObject wallInstance;
 
 			for (int i = 1; i <= (numOfRows - 1); i ++)
 			{
@@ -213,7 +213,7 @@ public class BuildBackground : MonoBehaviour {
 					{
 						buildBlocks = false;
 					}
-					if (leastValue == 2)
+					if (cellNumber == 2)
 					{
 						bomber.transform.position = myPos_Min;
 					}
@@ -228,22 +228,22 @@ public class BuildBackground : MonoBehaviour {
 						{
 							if (index == doorLocation)
 							{
-								bombInstance = Instantiate(wall, myPos_Min, blockRotation);
-                                bombInstance.tag = "Door";
+								wallInstance = Instantiate(wall, myPos_Min, blockRotation);
+                                wallInstance.tag = "Door";
 							}
                             else if (index == powerUpsLocation)
                             {
-                                bombInstance = Instantiate(wall, myPos_Min, blockRotation);
-                                bombInstance.tag = "Power";
+                                wallInstance = Instantiate(wall, myPos_Min, blockRotation);
+                                wallInstance.tag = "Power";
                             }else if (System.Array.IndexOf(adPowerLocation, index) >= 0)
                             {
-                                bombInstance = Instantiate(adWall, myPos_Min, blockRotation);
-                                bombInstance.tag = "Ad";
+                                wallInstance = Instantiate(adWall, myPos_Min, blockRotation);
+                                wallInstance.tag = "Ad";
                             }
 							else
 							{
-								bombInstance = Instantiate(wall, myPos_Min, blockRotation);
-                                bombInstance.tag = "Wall";
+								wallInstance = Instantiate(wall, myPos_Min, blockRotation);
+                                wallInstance.tag = "Wall";
                             }
 						}
                         else if (System.Array.IndexOf(balloonLocations, counter) >= 0)
@@ -269,7 +269,7 @@ public class BuildBackground : MonoBehaviour {
                         counter ++;
 					}
 					buildBlocks = !buildBlocks;
-					leastValue ++;
+					cellNumber ++;
 					myPos_Min.x += 1;
 					
 				}
