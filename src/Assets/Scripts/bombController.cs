@@ -114,17 +114,17 @@ public class bombController : MonoBehaviour {
                 }
             }
 
-            GameObject instance1 = Instantiate(flameX, new Vector3(transform.position.x + distance[0] * 0.5f, transform.position.y, transform.position.z), Quaternion.Euler(new Vector3(0, 0, 180)));
-            instance1.transform.localScale = new Vector3(distance[0] + 1, 1, 1);
+            GameObject flameRight = Instantiate(flameX, new Vector3(transform.position.x + distance[0] * 0.5f, transform.position.y, transform.position.z), Quaternion.Euler(new Vector3(0, 0, 180)));
+            flameRight.transform.localScale = new Vector3(distance[0] + 1, 1, 1);
 
-            GameObject instance2 = Instantiate(flameY, new Vector3(transform.position.x, transform.position.y + distance[1] * 0.5f, transform.position.z), Quaternion.Euler(new Vector3(0, 0, 180)));
-            instance2.transform.localScale = new Vector3(1, distance[1] + 1, 1);
+            GameObject flameUp = Instantiate(flameY, new Vector3(transform.position.x, transform.position.y + distance[1] * 0.5f, transform.position.z), Quaternion.Euler(new Vector3(0, 0, 180)));
+            flameUp.transform.localScale = new Vector3(1, distance[1] + 1, 1);
 
-            GameObject instance3 = Instantiate(flameX, new Vector3(transform.position.x - distance[2] * 0.5f, transform.position.y, transform.position.z), Quaternion.Euler(new Vector3(0, 0, 0)));
-            instance3.transform.localScale = new Vector3(distance[2] + 1, 1, 1);
+            GameObject flameLeft = Instantiate(flameX, new Vector3(transform.position.x - distance[2] * 0.5f, transform.position.y, transform.position.z), Quaternion.Euler(new Vector3(0, 0, 0)));
+            flameLeft.transform.localScale = new Vector3(distance[2] + 1, 1, 1);
 
-            GameObject instance4 = Instantiate(flameY, new Vector3(transform.position.x, transform.position.y - distance[3] * 0.5f, transform.position.z), Quaternion.Euler(new Vector3(0, 0, 0)));
-            instance4.transform.localScale = new Vector3(1, distance[3] + 1, 1);
+            GameObject flameDown = Instantiate(flameY, new Vector3(transform.position.x, transform.position.y - distance[3] * 0.5f, transform.position.z), Quaternion.Euler(new Vector3(0, 0, 0)));
+            flameDown.transform.localScale = new Vector3(1, distance[3] + 1, 1);
 
             Instantiate(flameCenter, transform.position, transform.rotation);
         }

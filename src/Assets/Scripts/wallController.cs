@@ -21,8 +21,8 @@ public class wallController : MonoBehaviour {
     {
         if (!BuildBackground.isGamePaused)
         {
-            GameObject gms = Instantiate(WallDestroyer, transform.position, transform.rotation);
-            gms.tag = gameObject.tag;
+            GameObject wallDestroyerInstance = Instantiate(WallDestroyer, transform.position, transform.rotation);
+            wallDestroyerInstance.tag = gameObject.tag;
         }
     }
 }
