@@ -71,14 +71,14 @@ public class loadingScreenController : MonoBehaviour {
 			}
 		});
 
-		Toggle btnControl = GameObject.Find("tglControls").GetComponent<Toggle>();
+		Toggle tglControls = GameObject.Find("tglControls").GetComponent<Toggle>();
 
 		if(PlayerPrefs.GetInt("controls") == 1)
 		{
-			btnControl.isOn = true;
+			tglControls.isOn = true;
 		}
 
-		btnControl.onValueChanged.AddListener(delegate (bool value) {
+		tglControls.onValueChanged.AddListener(delegate (bool value) {
 			if(value == true)
 			{
 				PlayerPrefs.SetInt("controls", 1);
@@ -89,8 +89,8 @@ public class loadingScreenController : MonoBehaviour {
 			}
 		});
 
-		Toggle btnReset = GameObject.Find("tglReset").GetComponent<Toggle>();
-		btnReset.onValueChanged.AddListener(delegate (bool value) {
+		Toggle tglReset = GameObject.Find("tglReset").GetComponent<Toggle>();
+		tglReset.onValueChanged.AddListener(delegate (bool value) {
 			if(value == true)
 			{
 				GameObject.Find("panelConfirmation").GetComponent<Animator>().SetBool("fadeIn", true);
