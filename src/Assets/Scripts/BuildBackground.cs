@@ -287,8 +287,7 @@ public class BuildBackground : MonoBehaviour {
 	{
 		for (int i = 0; i < wallRandom.Length; i ++)
 		{
-			int randomNum = generateRandoms( 1, 340, wallRandom);
-			wallRandom[i] = randomNum;
+			wallRandom[i] = generateRandoms( 1, 340, wallRandom);
 		}
 	}
 
